@@ -1,0 +1,11 @@
+namespace DLC.ConfigUtility.Types
+{
+    /// <summary>
+    /// Ordered: CompareLifecycleControllerVersion treats a later value as a newer system.
+    /// </summary>
+    public enum SystemGeneration
+    {
+        Monolithic,
+        Modular
+    }
+}
