@@ -10,12 +10,12 @@ namespace wsmanutilities
         /// <summary>
         /// IsDefaultCollection lets set entries appear with no wrapping Settings element.
         /// </summary>
-        [ConfigurationProperty("Settings", IsDefaultCollection = true)]
+        [ConfigurationProperty("", IsDefaultCollection = true)]
         public WSMANSettingsCollection Settings
         {
             get
             {
-                return (WSMANSettingsCollection)this["Settings"];
+                return (WSMANSettingsCollection)this[""];
             }
         }
     }

@@ -488,7 +488,7 @@ namespace wsmanutilities
                             }
                             else
                             {
-                                osNamesArray = osNames.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                                osNamesArray = osNames.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
                             }
 
 
