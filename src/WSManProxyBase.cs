@@ -417,6 +417,8 @@ namespace wsmanutilities
                     expression.SetContext(ctx);
 
                     XPathNavigator naviSelected = navi.SelectSingleNode(expression);
+                    if (naviSelected != null)
+                        naviSelected.SetValue(maxEnvSize.ToString());
 
                     string strReulst = m_objWSManSessionObj.Put("winrm/config", xDoc.InnerXml, 0);
 
