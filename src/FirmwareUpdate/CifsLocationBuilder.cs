@@ -28,9 +28,9 @@ namespace wsmanutilities.FirmwareUpdate
                     int lastIndexOfBackslash = uncPath.LastIndexOf('\\');
                     // Simplifies to lastIndexOfBackslash minus the prefix length. For
                     // \\srv\share\cat\file.xml the prefix \\srv\share\ is 12 long, the last
-                    // backslash is at 15, so the catalog directory is "cat" (3 chars).
+                    // backslash is at 15, so the catalog directory with its separator is "cat\".
                     int startOfCatalogDir = (uncPath.Length - (uncPath.Length - lastIndexOfBackslash + _uncPathAndMountPoint.Length));
-                    if (startOfCatalogDir > 0) _catalogDirectory = uncPath.Substring(_uncPathAndMountPoint.Length, startOfCatalogDir);
+                    if (startOfCatalogDir > 0) _catalogDirectory = uncPath.Substring(_uncPathAndMountPoint.Length, startOfCatalogDir + 1);
                 }
             }
 
