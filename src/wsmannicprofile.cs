@@ -96,7 +96,7 @@ namespace wsmanutilities
                 {
                     string macAddress;
                     macAddress = GetValue(CurrentMACAddress, doc);
-                    if (macAddress != null)
+                    if (!string.IsNullOrEmpty(macAddress))
                     {
                         macAddressList.Add(macAddress);
                     }
