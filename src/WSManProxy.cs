@@ -2269,9 +2269,7 @@ namespace wsmanutilities
                             {
                                 jobComplete = true;
                                 _exeStatus = true;
-                                // No space separates the job name from the text, so "Detach" gives
-                                // "Detachcompleted successfully".
-                                _exeStatusMesg = currJob + "completed successfully";
+                                _exeStatusMesg = currJob + " completed successfully";
                                 break;
                             }
                             else
