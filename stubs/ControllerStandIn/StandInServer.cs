@@ -78,6 +78,7 @@ namespace ControllerStandIn
             Console.WriteLine("{0} {1} {2}", action, resourceUri, string.Join("+", selectors.Select(selector => selector.Key + "=" + selector.Value)));
 
             XElement reply;
+            string replyAction = action + "Response";
             try
             {
                 reply = Answer(data, action, resourceUri, selectors, body);
@@ -89,11 +90,11 @@ namespace ControllerStandIn
                 reply = new XElement(Soap + "Fault",
                     new XElement(Soap + "Code", new XElement(Soap + "Value", "s:Sender")),
                     new XElement(Soap + "Reason", new XElement(Soap + "Text", new XAttribute(XNamespace.Xml + "lang", "en-US"), fault.Message)));
-                action = ControllerData.Wsa.NamespaceName + "/fault";
+                replyAction = ControllerData.Wsa.NamespaceName + "/fault";
             }
 
             context.Response.ContentType = "application/soap+xml;charset=UTF-8";
-            await context.Response.WriteAsync(Envelope(action, (string)header.Element(ControllerData.Wsa + "MessageID"), reply).ToString(SaveOptions.DisableFormatting));
+            await context.Response.WriteAsync(Envelope(replyAction, (string)header.Element(ControllerData.Wsa + "MessageID"), reply).ToString(SaveOptions.DisableFormatting));
         }
 
         private static XElement Answer(ControllerData data, string action, string resourceUri, Dictionary<string, string> selectors, XElement body)
@@ -159,7 +160,7 @@ namespace ControllerStandIn
                 instanceNamespace == null ? null : new XAttribute(XNamespace.Xmlns + "n1", instanceNamespace),
                 new XElement(Soap + "Header",
                     new XElement(ControllerData.Wsa + "To", ControllerData.Wsa.NamespaceName + "/role/anonymous"),
-                    new XElement(ControllerData.Wsa + "Action", action.EndsWith("/fault") ? action : action + "Response"),
+                    new XElement(ControllerData.Wsa + "Action", action),
                     new XElement(ControllerData.Wsa + "RelatesTo", relatesTo),
                     new XElement(ControllerData.Wsa + "MessageID", "uuid:" + Guid.NewGuid())),
                 new XElement(Soap + "Body", reply));
