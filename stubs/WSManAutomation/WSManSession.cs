@@ -140,17 +140,19 @@ namespace WSManAutomation
             string text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 
             XmlElement replyBody = null;
+            XmlNode fault = null;
             if (text.Length > 0)
             {
                 XmlDocument reply = new XmlDocument();
                 reply.XmlResolver = null;
                 reply.LoadXml(text);
-                replyBody = (XmlElement)reply.SelectSingleNode("/s:Envelope/s:Body", Namespaces(reply.DocumentElement));
+                XmlNamespaceManager namespaces = Namespaces(reply);
+                replyBody = (XmlElement)reply.SelectSingleNode("/s:Envelope/s:Body", namespaces);
+                fault = reply.SelectSingleNode("/s:Envelope/s:Body/s:Fault/s:Reason/s:Text", namespaces);
             }
-            XmlNode fault = replyBody == null ? null : replyBody.SelectSingleNode("s:Fault", Namespaces(replyBody));
             if (fault != null)
             {
-                throw new HttpRequestException(fault.SelectSingleNode("s:Reason/s:Text", Namespaces(replyBody)).InnerText, null, response.StatusCode);
+                throw new HttpRequestException(fault.InnerText, null, response.StatusCode);
             }
             if (!response.IsSuccessStatusCode || replyBody == null)
             {
