@@ -21,5 +21,14 @@ namespace wsmanutilities.Tests
             CifsLocationBuilder builder = new CifsLocationBuilder(@"\\srv\share\cat\catalog.xml", new AuthInfo("fwuser@corp.example.com", Controller.Secure("pw")));
             Assert.Equal(@"cifs://corp\fwuser:pw@srv:/cat/pkg/fw.exe;mountpoint=share", builder.GetCifsPath(@"pkg\fw.exe"));
         }
+
+        [Fact]
+        public void ABuilderMadeWithoutAUncPathTakesTheShareFromThePathAndMasksAPasswordWithAColon()
+        {
+            CifsLocationBuilder builder = new CifsLocationBuilder("catalog.xml", new AuthInfo(@"CORP\fwuser", Controller.Secure("pa:ss")));
+            string path = builder.GetCifsPath(@"\\srv\share\fw.exe");
+            Assert.Equal(@"cifs://CORP\fwuser:pa:ss@srv:/fw.exe;mountpoint=share", path);
+            Assert.Equal(@"cifs://CORP\fwuser:*****@srv:/fw.exe;mountpoint=share", builder.GetCifsPathWithoutPassword(path));
+        }
     }
 }

@@ -57,7 +57,7 @@ namespace wsmanutilities.FirmwareUpdate
             string cifsPath = String.Empty;
             // Contains compares against the lowercased prefix, so the path is lowercased first and
             // the result path comes out lowercase.
-            if (pathToExecutable.ToLower().Contains(_uncPathAndMountPoint))
+            if (_uncPathAndMountPoint != null && pathToExecutable.ToLower().Contains(_uncPathAndMountPoint))
             {
                 cifsPath = pathToExecutable.ToLower().Remove(0, _uncPathAndMountPoint.Length);
             }
@@ -84,13 +84,12 @@ namespace wsmanutilities.FirmwareUpdate
 
         /// <summary>
         /// Expects output of GetCifsPath. The last ':' is the one after the server, so the password
-        /// lies between the ':' before it and the last '@' before it. A password containing '@' or
-        /// ':' shifts these positions.
+        /// lies between the first ':' after "cifs://" and the last '@' before the server.
         /// </summary>
         public string GetCifsPathWithoutPassword(string cifsPath)
         {
             string stringBeforeProtocolTerminationChars = cifsPath.Substring(0, cifsPath.LastIndexOf(':'));
-            int passwordStartIdx = stringBeforeProtocolTerminationChars.LastIndexOf(':') + 1;
+            int passwordStartIdx = stringBeforeProtocolTerminationChars.IndexOf(':', "cifs://".Length) + 1;
             int passwordEndIdx = stringBeforeProtocolTerminationChars.LastIndexOf('@');
             string formatStr = "{0}*****{1}";
             return string.Format(formatStr, cifsPath.Substring(0, passwordStartIdx), cifsPath.Substring(passwordEndIdx, cifsPath.Length - passwordEndIdx));
