@@ -1369,9 +1369,9 @@ namespace wsmanutilities
                         "<p:IPAddress>{2}</p:IPAddress><p:Username>{3}</p:Username><p:Password>{4}</p:Password>" +
                         "<p:ShareName>{5}</p:ShareName><p:ShareType>{6}</p:ShareType><p:ImageName>{7}</p:ImageName><p:Workgroup>{8}</p:Workgroup></p:{0}_INPUT>", 
                         currMethod, namespaceuri, bootMediaInfo.IpAddress, bootMediaInfo.UserName, 
-                        bootMediaInfo.UserPIN == null ? string.Empty : new string(SecureStringHelper.ConvertToUnsecureString(bootMediaInfo.UserPIN)), 
+                        bootMediaInfo.UserPIN == null ? string.Empty : SecurityElement.Escape(new string(SecureStringHelper.ConvertToUnsecureString(bootMediaInfo.UserPIN))), 
                         string.Compare(shareType, "0") == 0 ? "/" + bootMediaInfo.ShareName : bootMediaInfo.ShareName, 
-                        shareType, bootMediaInfo.IsoName, bootMediaInfo.Workgroup);
+                        shareType, bootMediaInfo.IsoName, SecurityElement.Escape(bootMediaInfo.Workgroup));
 
                     string strInputParametersForLog = string.Format(@"<p:{0}_INPUT xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:p='{1}' " +
                                             "xmlns:wsa='http://schemas.xmlsoap.org/ws/2004/08/addressing' xmlns:wsman='http://schemas.dmtf.org/wbem/wsman/1/wsman.xsd'>" +
@@ -2144,14 +2144,14 @@ namespace wsmanutilities
                 }
                 if (!string.IsNullOrEmpty(booMediaInfo.Workgroup))
                 {
-                    strInputParametersWorkgrp = "<p:Workgroup>" + booMediaInfo.Workgroup + "</p:Workgroup>"; 
+                    strInputParametersWorkgrp = "<p:Workgroup>" + SecurityElement.Escape(booMediaInfo.Workgroup) + "</p:Workgroup>"; 
                 }
 
                 string strInputParameters = string.Format(@"<p:{0}_INPUT xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:p='{1}' " +
                      "xmlns:wsa='http://schemas.xmlsoap.org/ws/2004/08/addressing' xmlns:wsman='http://schemas.dmtf.org/wbem/wsman/1/wsman.xsd'>" +
                      "<p:IPAddress>{2}</p:IPAddress><p:Username>{3}</p:Username><p:Password>{4}</p:Password>" +
                      "<p:ShareName>{5}</p:ShareName><p:ShareType>{6}</p:ShareType><p:ImageName>{7}</p:ImageName>" + 
-                     strInputParametersWorkgrp + strInputParameterPort + "</p:{0}_INPUT>", currMethod, namespaceuri, booMediaInfo.IpAddress, booMediaInfo.UserName, booMediaInfo.UserPIN == null ? string.Empty : new string(SecureStringHelper.ConvertToUnsecureString(booMediaInfo.UserPIN)), booMediaInfo.ShareName, "2", booMediaInfo.IsoName);
+                     strInputParametersWorkgrp + strInputParameterPort + "</p:{0}_INPUT>", currMethod, namespaceuri, booMediaInfo.IpAddress, booMediaInfo.UserName, booMediaInfo.UserPIN == null ? string.Empty : SecurityElement.Escape(new string(SecureStringHelper.ConvertToUnsecureString(booMediaInfo.UserPIN))), booMediaInfo.ShareName, "2", booMediaInfo.IsoName);
                 
                 InvokeOSDMethod(instanceuri, currMethod, strInputParameters, out errorString);
 
@@ -2950,7 +2950,7 @@ namespace wsmanutilities
                     string strInputParameters = string.Format(@"<p:{0}_INPUT xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:p='{1}' xmlns:wsa='http://schemas.xmlsoap.org/ws/2004/08/addressing' xmlns:wsman='http://schemas.dmtf.org/wbem/wsman/1/wsman.xsd'>" +
                         "<p:IPAddress>{2}</p:IPAddress><p:ShareName>/{3}</p:ShareName><p:ShareType>{4}</p:ShareType><p:Username>{5}</p:Username><p:Password>{6}</p:Password>" +
                         "<p:ImageName>{7}</p:ImageName><p:Workgroup>{8}</p:Workgroup></p:{0}_INPUT>", currMethod, namespaceuri, bootMediaInfo.IpAddress, bootMediaInfo.ShareName, shareType, bootMediaInfo.UserName,
-                        bootMediaInfo.UserPIN == null ? string.Empty : new string(SecureStringHelper.ConvertToUnsecureString(bootMediaInfo.UserPIN)), bootMediaInfo.IsoName, bootMediaInfo.Workgroup);
+                        bootMediaInfo.UserPIN == null ? string.Empty : SecurityElement.Escape(new string(SecureStringHelper.ConvertToUnsecureString(bootMediaInfo.UserPIN))), bootMediaInfo.IsoName, SecurityElement.Escape(bootMediaInfo.Workgroup));
 
                     InvokeOSDMethod(instanceuri, currMethod, strInputParameters, out errorString);
                 }
@@ -2997,8 +2997,8 @@ namespace wsmanutilities
                     string strInputParameters = string.Format(@"<p:{0}_INPUT xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:p='{1}' xmlns:wsa='http://schemas.xmlsoap.org/ws/2004/08/addressing' xmlns:wsman='http://schemas.dmtf.org/wbem/wsman/1/wsman.xsd'>" +
                         "<p:PartitionIndex>{2}</p:PartitionIndex><p:PartitionType>{3}</p:PartitionType><p:OSVolumeLabel>{4}</p:OSVolumeLabel><p:IPAddress>{5}</p:IPAddress>" +
                         "<p:ShareType>{6}</p:ShareType><p:SharePath>/{7}</p:SharePath><p:ImageName>{8}</p:ImageName><p:Workgroup>{9}</p:Workgroup>" +
-                        "<p:Username>{10}</p:Username><p:Password>{11}</p:Password></p:{0}_INPUT>", currMethod, namespaceuri, PartitionIndex, PartitionType, OSVolumeLabel, bootMediaInfo.IpAddress, shareType, bootMediaInfo.ShareName, bootMediaInfo.IsoName, bootMediaInfo.Workgroup, bootMediaInfo.UserName,
-                        bootMediaInfo.UserPIN == null ? string.Empty : new string(SecureStringHelper.ConvertToUnsecureString(bootMediaInfo.UserPIN)));
+                        "<p:Username>{10}</p:Username><p:Password>{11}</p:Password></p:{0}_INPUT>", currMethod, namespaceuri, PartitionIndex, PartitionType, OSVolumeLabel, bootMediaInfo.IpAddress, shareType, bootMediaInfo.ShareName, bootMediaInfo.IsoName, SecurityElement.Escape(bootMediaInfo.Workgroup), bootMediaInfo.UserName,
+                        bootMediaInfo.UserPIN == null ? string.Empty : SecurityElement.Escape(new string(SecureStringHelper.ConvertToUnsecureString(bootMediaInfo.UserPIN))));
 
                     // This path polls a LifecycleJob, not an OSD job, so an empty result can also
                     // mean no job was started.

@@ -2361,7 +2361,7 @@ namespace wsmanutilities
                     "<wsman:SelectorSet><wsman:Selector Name=\"InstanceID\">{3}</wsman:Selector></wsman:SelectorSet></wsa:ReferenceParameters>" +
                     "</p:Target></p:{0}_INPUT>";
 
-                xml = string.Format(xml, InstallFromURIMethod, namespaceUri, DUPPath, InstanceID);
+                xml = string.Format(xml, InstallFromURIMethod, namespaceUri, System.Security.SecurityElement.Escape(DUPPath), InstanceID);
             }
             else
             {

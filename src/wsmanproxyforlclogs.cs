@@ -70,11 +70,11 @@ namespace wsmanutilities
                     Dictionary<string, string> inputParameters = new Dictionary<string, string>();
                     inputParameters.Add("IPAddress", IpAddress);
                     inputParameters.Add("Username", UserName);
-                    inputParameters.Add("Password", Password);
+                    inputParameters.Add("Password", System.Security.SecurityElement.Escape(Password));
                     inputParameters.Add("ShareName", ShareName);
                     inputParameters.Add("ShareType", sShareType);
                     inputParameters.Add("FileName", fileName);
-                    inputParameters.Add("Workgroup", Workgroup);
+                    inputParameters.Add("Workgroup", System.Security.SecurityElement.Escape(Workgroup));
                     // The parameter dictionary is formatted into the method input in its
                     // enumeration order.
                     string formattedInputParameters = FormatInputParameters(methodName, serviceInstanceUri, inputParameters);

@@ -9,7 +9,7 @@ namespace wsmanutilities.Tests
         public void BootImagesAreAttachedAndDetached()
         {
             WSManProxy proxy = new WSManProxy(Controller.Address, Controller.Auth());
-            ShareDetails share = new ShareDetails { IpAddress = "share.example", UserName = "share", UserPIN = Controller.Secure("pin"), ShareName = "isos", IsoName = "install.iso", Workgroup = "WORKGROUP" };
+            ShareDetails share = new ShareDetails { IpAddress = "share.example", UserName = "share", UserPIN = Controller.Secure("p&n<1"), ShareName = "isos", IsoName = "install.iso", Workgroup = "R&D" };
             string error;
 
             // BootToNetworkISO answers with an OSD job that has already finished.

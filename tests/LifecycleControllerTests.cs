@@ -26,7 +26,7 @@ namespace wsmanutilities.Tests
         public void LifecycleLogIsExported()
         {
             WSManProxyForLCLogs logs = new WSManProxyForLCLogs(Controller.Address, Controller.Auth());
-            Assert.Equal(string.Empty, logs.exportLCLogs("share.example", "user", "pass", "logs", "lclog.xml", "WORKGROUP"));
+            Assert.Equal(string.Empty, logs.exportLCLogs("share.example", "user", "p&ss<1", "logs", "lclog.xml", "R&D"));
 
             Dictionary<string, string> parameters = new Dictionary<string, string>
             {

@@ -19,7 +19,7 @@ namespace wsmanutilities.Tests
         public void VFlashImagesAndPartitionsAreManaged()
         {
             WSManProxy proxy = new WSManProxy(Controller.Address, Controller.Auth());
-            ShareDetails share = new ShareDetails { IpAddress = "share.example", UserName = "share", UserPIN = Controller.Secure("pin"), ShareName = "isos", IsoName = "tools.iso", PortNum = "445" };
+            ShareDetails share = new ShareDetails { IpAddress = "share.example", UserName = "share", UserPIN = Controller.Secure("p&n<1"), ShareName = "isos", IsoName = "tools.iso", Workgroup = "R&D", PortNum = "445" };
             string error;
 
             Assert.True(proxy.DownloadIsoToVFlash(share));
