@@ -44,7 +44,7 @@ namespace wsmanutilities
         public const string PowerManagementService = "DCIM_CSPowerManagementService";
         public const string NICService = "DCIM_NICService";
         public const string DCIMJobServiceClass = "DCIM_JobService";
-        public const string DCIMOSDConcretejob = "DCIM_OSDConcretejob";
+        public const string DCIMOSDConcretejob = "DCIM_OSDConcreteJob";
         public const string LCEnumClass = "DCIM_LCEnumeration";
         /// <summary>
         /// The only entry here with the CIM_ prefix rather than DCIM_.

@@ -2331,7 +2331,7 @@ namespace wsmanutilities
                 
                 // This is a different base URI from WSMANConsts.baseuri, which the service lookups
                 // use. osdJobID is appended unescaped, so it must already be valid in a URI.
-                string uri = WSMANConsts.osdsvcdellbaseuri + "root/dcim/DCIM_OSDConcretejob?InstanceID=" + osdJobID;
+                string uri = WSMANConsts.osdsvcdellbaseuri + "root/dcim/DCIM_OSDConcreteJob?InstanceID=" + osdJobID;
 
                 //GET the OSD job
                 string response = objSession.Get(uri, flags);

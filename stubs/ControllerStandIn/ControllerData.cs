@@ -1,9 +1,9 @@
 // Stand-in for the management controller (not the real device): its whole state, loaded from one
-// XML data file. The root element holds instances (any element in a namespace, whose local name
-// is its class) and Method elements (Class, Name) with one or more Output elements; each call of
-// a method takes the next output, and the last one repeats. An output element that carries a
-// JobClass attribute creates a job of that class with the properties it holds, and the reply
-// carries the job's EPR under that element's name.
+// XML data file. The root element holds instances (any element in a namespace; its class, which a
+// resource URI must name exactly, is the namespace's last segment) and Method elements (Class,
+// Name) with one or more Output elements; each call of a method takes the next output, and the
+// last one repeats. An output element that carries a JobClass attribute creates a job of that
+// class with the properties it holds, and the reply carries the job's EPR under that element's name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -139,7 +139,7 @@ namespace ControllerStandIn
             {
                 XNamespace ns = Find(resourceUri, selectors).Name.Namespace;
                 string className = ClassOf(resourceUri);
-                XElement method = methods.FirstOrDefault(m => string.Equals((string)m.Attribute("Class"), className, StringComparison.OrdinalIgnoreCase) && (string)m.Attribute("Name") == methodName);
+                XElement method = methods.FirstOrDefault(m => (string)m.Attribute("Class") == className && (string)m.Attribute("Name") == methodName);
                 if (method == null)
                 {
                     throw new ControllerFault("The method " + methodName + " is not supported by " + className);
@@ -187,7 +187,7 @@ namespace ControllerStandIn
 
         private IEnumerable<XElement> Select(string className, IDictionary<string, string> selectors)
         {
-            return instances.Where(instance => string.Equals(instance.Name.LocalName, className, StringComparison.OrdinalIgnoreCase)
+            return instances.Where(instance => ClassOf(instance.Name.NamespaceName) == className
                 && selectors.All(selector => selector.Key == "__cimnamespace" || HasProperty(instance, selector.Key, selector.Value))).ToList();
         }
 
