@@ -2463,8 +2463,7 @@ namespace wsmanutilities
            DCIM_LifecycleJob wsManJob = CallCreatePartitionUsingImageMethod(instanceURI, strMethodName, strInputParameters, out jobID);
 
            // A null job means the method did not return the status that starts a job (see
-           // CallCreatePartitionUsingImageMethod). errorString then stays empty, so callers cannot
-           // tell this apart from success.
+           // CallCreatePartitionUsingImageMethod); errorString then names the MessageID it returned.
            if (wsManJob != null)
                 {
                     int retryCount = 0;
@@ -2532,6 +2531,10 @@ namespace wsmanutilities
 
                     }
                 }
+           else
+           {
+               errorString = "Create VFlash Partition Job failed. MessageID: " + jobID;
+           }
         }
 
 

@@ -36,5 +36,13 @@ namespace wsmanutilities.Tests
             Assert.True(proxy.CheckVFlashJobStatus("Detach", reply, "//n1:"));
             Assert.Equal("Detach completed successfully", proxy.StatusMessage);
         }
+
+        [Fact]
+        public void AFailedPartitionCreationReportsItsMessageID()
+        {
+            WSManProxy proxy = new WSManProxy(Controller.FailingAddress, Controller.Auth());
+            ShareDetails share = new ShareDetails { IpAddress = "share.example", UserName = "share", UserPIN = Controller.Secure("pin"), ShareName = "isos", IsoName = "tools.iso" };
+            Assert.Equal("Create VFlash Partition Job failed. MessageID: VF017", proxy.CreatePartitionUsingImage(share, "1", "VFLASH"));
+        }
     }
 }
