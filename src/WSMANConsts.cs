@@ -69,7 +69,7 @@ namespace wsmanutilities
         public const string JID_CLEARAll = "JID_CLEARAll";
         public const string Pending = "Pending";
         public const ushort noOfDays = 2;
-        public const string yyyyMMddhhmmss = "yyyyMMddhhmmss";
+        public const string yyyyMMddhhmmss = "yyyyMMddHHmmss";
         public const string JobID = "JobID";
         public const string lcServiceClass = "FENVAVIK_LCService";
         public const int maxRetry = 15;

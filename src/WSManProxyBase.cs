@@ -2628,7 +2628,7 @@ namespace wsmanutilities
 
             bool processed = false;
             DateTime timeout = DateTime.Today.AddDays(2);
-            string timeoutFormatted = timeout.ToString("yyyyMMddhhmmss");
+            string timeoutFormatted = timeout.ToString("yyyyMMddHHmmss");
 
             string JobManagementClassUri = WSMANConsts.baseuri + "root/dcim/DCIM_JobService";
 
@@ -2667,7 +2667,7 @@ namespace wsmanutilities
 
             bool processed = false;
             DateTime timeout = DateTime.Today.AddDays(2);
-            string timeoutFormatted = timeout.ToString("yyyyMMddhhmmss");
+            string timeoutFormatted = timeout.ToString("yyyyMMddHHmmss");
 
             string JobManagementClassUri = WSMANConsts.baseuri + "root/dcim/DCIM_JobService";
 

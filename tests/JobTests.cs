@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using DLC.ConfigUtility.Types;
 using Xunit;
 
@@ -30,7 +32,19 @@ namespace wsmanutilities.Tests
             Assert.Equal("Reboot Pending", reboot.JobStatus);
             DCIM_LifecycleJob update = proxy.InstallFromUri(Package, InstalledIdrac);
 
-            Assert.True(proxy.ScheduleJobs(new[] { update }, reboot.InstanceID));
+            // The stand-in prints each Invoke body: the queue runs until midnight two days ahead.
+            StringWriter sent = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(sent);
+            try
+            {
+                Assert.True(proxy.ScheduleJobs(new[] { update }, reboot.InstanceID));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("<p:UntilTime>" + DateTime.Today.AddDays(2).ToString("yyyyMMdd") + "000000</p:UntilTime>", sent.ToString());
             Assert.True(proxy.ScheduleJobsWithoutRebootJob(new[] { update }));
             Assert.Equal("Reboot Pending", proxy.QueryJobStatusUsingJobID(reboot.InstanceID).JobStatus);
             Assert.Equal("Downloaded", ((WSManProxyBase)proxy).QueryJobStatusUsingJobID(update.InstanceID).JobStatus);
