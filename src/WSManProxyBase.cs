@@ -2139,7 +2139,7 @@ namespace wsmanutilities
         {
             string statusCode;
             XmlDocument xDocumentResponse = invoke(objSession, instanceUri, method, xml);
-            return IsXmlStatusSuccessful(xDocumentResponse, out statusCode);
+            return (xDocumentResponse != null) && IsXmlStatusSuccessful(xDocumentResponse, out statusCode);
         }
 
         /// <summary>

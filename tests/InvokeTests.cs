@@ -34,6 +34,11 @@ namespace wsmanutilities.Tests
             Assert.False(proxy.InvokeMethodRaid(WSMethods.deleteVirtualDisk, disk));
             Assert.Equal("STOR028", proxy.StatusMessage);
             Assert.False(proxy.InvokeMethod(WSMethods.deleteVirtualDisk, RaidService, disk));
+
+            // The controller faults on a method it does not have, and invoke gives no reply.
+            string namespaceUri, instanceUri, error;
+            proxy.GetServiceInstanceInfo(RaidService, out namespaceUri, out instanceUri, out error);
+            Assert.False(proxy.InvokeMethod(instanceUri, "RenameVirtualDisk", proxy.FormatInputParameters("RenameVirtualDisk", namespaceUri, disk)));
         }
 
         [Fact]
