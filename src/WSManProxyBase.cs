@@ -197,7 +197,7 @@ namespace wsmanutilities
             }
 
             this.objSession = session;
-            this.initStatus = true;
+            this.initStatus = session != null;
         }
 
         /// <summary>
@@ -2399,7 +2399,7 @@ namespace wsmanutilities
                 GetServiceInstanceInfo(ClassURI, out namespaceUri, out instanceUri, out errorString);
 
                 DCIM_RSStatus dcimRSStatus = null;
-                string parameters = "<p:SetAttribute_INPUT xmlns:p=\"http://schemas.dmtf.org/wbem/wscim/1/cim-schema/2/root/dcim/DCIM_LCService\"></p:SetAttribute_INPUT>";
+                string parameters = "<p:GetRSStatus_INPUT xmlns:p=\"http://schemas.dmtf.org/wbem/wscim/1/cim-schema/2/root/dcim/DCIM_LCService\"></p:GetRSStatus_INPUT>";
 
                 XmlDocument responseXML = invoke(objSession, instanceUri, "GetRSStatus", parameters);
 
@@ -2842,7 +2842,7 @@ namespace wsmanutilities
 
                     CustomContext ctx = new CustomContext(new NameTable(), argsList);
 
-                    ctx.AddNamespace(xpathDefinedPrefix, response.FirstChild.GetNamespaceOfPrefix("n1"));
+                    ctx.AddNamespace(xpathDefinedPrefix, response.FirstChild.GetNamespaceOfPrefix(xpathDefinedPrefix));
 
                     // any invoke method
                     XPathExpression expression = XPathExpression.Compile(xpathPrefix + "ReturnValue");
@@ -3167,7 +3167,7 @@ namespace wsmanutilities
             }
             catch (Exception e)
             {
-                DLCUtilLogger.Instance.WriteServerDebug(string.Empty, _logPrefix + string.Format("{0} WSManProxyBase::DeleteLifecycleJob() - An Exception Occurred." + e.Message));
+                DLCUtilLogger.Instance.WriteServerDebug(string.Empty, _logPrefix + string.Format("{0} WSManProxyBase::DeleteLifecycleJob() - An Exception Occurred.{1}", _logPrefix, e.Message));
             }
             return processed;
         }
