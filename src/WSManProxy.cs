@@ -1576,11 +1576,7 @@ namespace wsmanutilities
                                             XsltArgumentList xslargsResponse = new XsltArgumentList();
                                             xslargsResponse.AddParam("charToCount", string.Empty, instResponseDoc.ToString());
                                             CustomContext customContextResponse = new CustomContext(new NameTable(), xslargsResponse);
-                                            // This binds the prefix found during enumeration, not
-                                            // respXpathPrefix from this response. The two match
-                                            // only when the Get response uses the same prefix as
-                                            // the enumeration.
-                                            customContextResponse.AddNamespace(xpathPrefix, instResponseDoc.FirstChild.GetNamespaceOfPrefix(xpathPrefix));
+                                            customContextResponse.AddNamespace(respXpathPrefix, instResponseDoc.FirstChild.GetNamespaceOfPrefix(respXpathPrefix));
 
                                             XPathExpression xp_username = XPathExpression.Compile(tmpXpath + "UserID");
                                             xp_username.SetContext(customContextResponse);
@@ -1606,7 +1602,7 @@ namespace wsmanutilities
                                             XsltArgumentList xslargsResponse1 = new XsltArgumentList();
                                             xslargsResponse1.AddParam("charToCount", string.Empty, instResponseDoc.ToString());
                                             CustomContext customContextResponse1 = new CustomContext(new NameTable(), xslargsResponse1);
-                                            customContextResponse1.AddNamespace(xpathPrefix, instResponseDoc.FirstChild.GetNamespaceOfPrefix(xpathPrefix));
+                                            customContextResponse1.AddNamespace(respXpathPrefix, instResponseDoc.FirstChild.GetNamespaceOfPrefix(respXpathPrefix));
 
                                             XPathExpression xp_Password = XPathExpression.Compile(tmpXpath + "UserPassword");
                                             xp_Password.SetContext(customContextResponse1);
@@ -2154,11 +2150,13 @@ namespace wsmanutilities
                      strInputParametersWorkgrp + strInputParameterPort + "</p:{0}_INPUT>", currMethod, namespaceuri, booMediaInfo.IpAddress, booMediaInfo.UserName, booMediaInfo.UserPIN == null ? string.Empty : SecurityElement.Escape(new string(SecureStringHelper.ConvertToUnsecureString(booMediaInfo.UserPIN))), booMediaInfo.ShareName, "2", booMediaInfo.IsoName);
                 
                 InvokeOSDMethod(instanceuri, currMethod, strInputParameters, out errorString);
+                _exeStatusMesg = errorString;
 
                 // This returns false without setting errorString if the service lookup fails.
                 if (errorString == string.Empty)
                 {
                     success = true;
+                    _exeStatus = true;
                 }
 
             }
@@ -2435,15 +2433,18 @@ namespace wsmanutilities
                     else
                     {
                         // When every retry stays busy or returns no job ID, the loop ends without
-                        // breaking. The last jobID, which may be empty, is still tracked below.
+                        // breaking. The last jobID is still tracked below unless it is empty.
                         Thread.Sleep(60 * 1000);
                     }
                 }
             }
 
-            // jobID may be empty here if every retry failed. The tracking call then polls an
-            // InstanceID with an empty value until it times out.
-            TrackOSDJobTillCompletion(jobID, out errorString);
+            // jobID may be empty here if every retry failed; errorString then holds the last
+            // retry's error.
+            if (jobID != string.Empty)
+            {
+                TrackOSDJobTillCompletion(jobID, out errorString);
+            }
         }
 
         /// <summary>
@@ -2857,8 +2858,7 @@ namespace wsmanutilities
             if (nodeJobNodeOuter != null)
             {
                 // If the response has no Job element, eportURI stays empty and the Get below runs
-                // with an empty URI. The catch below only logs, so errorString stays empty and the
-                // job ID comes back empty.
+                // with an empty URI; its failure becomes errorString in the catch below.
                 eportURI = convertSelectorsToURI(nodeJobNodeOuter.DocumentElement);
             }
 
@@ -2919,6 +2919,7 @@ namespace wsmanutilities
             }
             catch (Exception ex)
             {
+                errorString = ex.Message;
                 DLCUtilLogger.Instance.WriteServerError(string.Empty, _logPrefix + "Exception in method: " + ex.ToString(), ex);
             }
 
