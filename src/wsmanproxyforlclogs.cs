@@ -221,10 +221,12 @@ namespace wsmanutilities
 
                         if (myMsgDoc != null)
                         {
-                            // If there is no Message element, strStatus stays empty, so a non-job
-                            // reply without a message looks like success to callers.
                             strStatus = myMsgDoc.InnerText;
                             DLCUtilLogger.Instance.Debug(_logPrefix + "WSManProxyForLCLogs::InvokeExportLCLogMethod()::" + strStatus);
+                        }
+                        else if (String.Compare(returnValue, "0") != 0)
+                        {
+                            strStatus = Properties.Resource1.sMethodInvokErr;
                         }
                     }
                 }
