@@ -388,7 +388,7 @@ namespace wsmanutilities
             driverPackVersion = string.Empty;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "GetDriverPackInfo";
+            string currMethod = WSMethods.driverpackmethod;
             messageID = string.Empty;
 
             success = getOSDServiceInstanceInfo(out namespaceuri, out instanceuri, out errorString);
@@ -419,7 +419,7 @@ namespace wsmanutilities
                         }
                         else
                         {
-                            tmpXpath = "//n1:";
+                            tmpXpath = WSMANConsts.defaultPrefix;
                         }
 
                         XPathNavigator nav = oResponseDocument.CreateNavigator();
@@ -608,7 +608,7 @@ namespace wsmanutilities
             string[] macIdsArry = null;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "GetHostMACInfo";
+            string currMethod = WSMethods.hostmacmethod;
 
             success = getOSDServiceInstanceInfo(out namespaceuri, out instanceuri, out errorString);
 
@@ -632,7 +632,7 @@ namespace wsmanutilities
                         }
                         else
                         {
-                            tmpXpath = "//n1:";
+                            tmpXpath = WSMANConsts.defaultPrefix;
                         }
 
                         XPathNavigator nav = oResponseDocument.CreateNavigator();
@@ -733,7 +733,7 @@ namespace wsmanutilities
             string instanceuri = string.Empty;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "DetachISOImage";
+            string currMethod = WSMethods.detachisomethod;
             _exeStatusMesg = string.Empty;
             _exeStatus = false;
 
@@ -762,7 +762,7 @@ namespace wsmanutilities
                         }
                         else
                         {
-                            tmpXpath = "//n1:";
+                            tmpXpath = WSMANConsts.defaultPrefix;
                         }
 
                         XPathNavigator nav = oResponseDocument.CreateNavigator();
@@ -822,7 +822,7 @@ namespace wsmanutilities
             string instanceuri = string.Empty;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "DisconnectRFSISOImage";
+            string currMethod = WSMethods.DisconnectRFSISOImageMethod;
             _exeStatusMesg = string.Empty;
             _exeStatus = false;
 
@@ -850,7 +850,7 @@ namespace wsmanutilities
                         }
                         else
                         {
-                            tmpXpath = "//n1:";
+                            tmpXpath = WSMANConsts.defaultPrefix;
                         }
 
                         XPathNavigator nav = oResponseDocument.CreateNavigator();
@@ -910,7 +910,7 @@ namespace wsmanutilities
             string instanceuri = string.Empty;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "DetachPartition";
+            string currMethod = WSMethods.DetachPartitionMethod;
             _exeStatusMesg = string.Empty;
             _exeStatus = false;
 
@@ -940,7 +940,7 @@ namespace wsmanutilities
                         }
                         else
                         {
-                            tmpXpath = "//n1:";
+                            tmpXpath = WSMANConsts.defaultPrefix;
                         }
 
                         XPathNavigator nav = oResponseDocument.CreateNavigator();
@@ -1003,7 +1003,7 @@ namespace wsmanutilities
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
 
-            string currMethod = "DetachDrivers";
+            string currMethod = WSMethods.detachdrvmethod;
 
             success = getOSDServiceInstanceInfo(out namespaceuri, out instanceuri, out errorString);
 
@@ -1027,7 +1027,7 @@ namespace wsmanutilities
                         }
                         else
                         {
-                            tmpXpath = "//n1:";
+                            tmpXpath = WSMANConsts.defaultPrefix;
                         }
 
                         XPathNavigator nav = oResponseDocument.CreateNavigator();
@@ -1091,7 +1091,7 @@ namespace wsmanutilities
             string instanceuri = string.Empty;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "DetachDrivers";
+            string currMethod = WSMethods.detachdrvmethod;
 
             success = getOSDServiceInstanceInfo(out namespaceuri, out instanceuri);
 
@@ -1115,7 +1115,7 @@ namespace wsmanutilities
                         }
                         else
                         {
-                            tmpXpath = "//n1:";
+                            tmpXpath = WSMANConsts.defaultPrefix;
                         }
 
                         XPathNavigator nav = oResponseDocument.CreateNavigator();
@@ -1199,7 +1199,7 @@ namespace wsmanutilities
                             }
                             else
                             {
-                                tmpXpath = "//n1:";
+                                tmpXpath = WSMANConsts.defaultPrefix;
                             }
 
                             XPathNavigator nav = xmlDoc.CreateNavigator();
@@ -1295,7 +1295,7 @@ namespace wsmanutilities
                             }
                             else
                             {
-                                tmpXpath = "//n1:";
+                                tmpXpath = WSMANConsts.defaultPrefix;
                             }
 
                             XPathNavigator nav = xmlDoc.CreateNavigator();
@@ -1352,7 +1352,7 @@ namespace wsmanutilities
             string errorString = string.Empty;
             string namespaceuri = string.Empty;
             string instanceuri = string.Empty;
-            string currMethod = "BootToNetworkISO";
+            string currMethod = WSMethods.bootremoteisomethod;
          
             bool success = false;
 
@@ -1418,7 +1418,7 @@ namespace wsmanutilities
                 string instURI;
                 XmlNode node = GetUserNode(userName, out errorString, out instURI);
                 //get user namespace and make a Invoke against the named instance
-                string method = "RequestStateChange";
+                string method = WSMethods.RequestStateChange;
                 // The integer value of the RequestState enum is sent as RequestedState, so the
                 // enum values must match the values the service accepts.
                 string args = "<p:" + method + "_INPUT xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:p='" + node.NamespaceURI + "' xmlns:wsa='http://schemas.xmlsoap.org/ws/2004/08/addressing' xmlns:wsman='http://schemas.dmtf.org/wbem/wsman/1/wsman.xsd'><p:RequestedState>" + (int)state + "</p:RequestedState></p:" + method + "_INPUT>";
@@ -1481,7 +1481,7 @@ namespace wsmanutilities
                                 }
                                 else
                                 {
-                                    tmpXpath = "//n1:";
+                                    tmpXpath = WSMANConsts.defaultPrefix;
                                 }
 
                                 XPathNavigator nav = xmlDoc.CreateNavigator();
@@ -1495,7 +1495,7 @@ namespace wsmanutilities
                                 // undeclared prefix is left unbound.
                                 if (string.IsNullOrEmpty(xmlDoc.FirstChild.GetNamespaceOfPrefix(xpathPrefix).Trim()))
                                 {
-                                    if (string.Equals(xpathPrefix.ToLower().Trim(), "wsinst")) // check to see if wsinst is prefix of the current namespace. if true, then add schemaURI to the custom namespace
+                                    if (string.Equals(xpathPrefix.ToLower().Trim(), WSMANConsts.useraccntnamespace11gprefix)) // check to see if wsinst is prefix of the current namespace. if true, then add schemaURI to the custom namespace
                                         customContext.AddNamespace(xpathPrefix, "http://schemas.torritix.com/wbem/wscim/1/cim-schema/2/DCIM_OEMMFAAccount");
                                 }
                                 else
@@ -1568,7 +1568,7 @@ namespace wsmanutilities
                                             }
                                             else
                                             {
-                                                tmpXpath = "//n1:";
+                                                tmpXpath = WSMANConsts.defaultPrefix;
                                             }
 
                                             //on the response, modify the userID to the desired one
@@ -1684,7 +1684,7 @@ namespace wsmanutilities
             _exeStatus = false;
             _exeStatusMesg = string.Empty;
 
-            methodName = "UnpackAndAttach";
+            methodName = WSMethods.unpackattachmethod;
 
             // Drivers are detached first, to clear any earlier exposure. A failure is only logged,
             // and the unpack still goes ahead.
@@ -1743,7 +1743,7 @@ namespace wsmanutilities
                     }
                     else
                     {
-                        tmpXpath = "//n1:";
+                        tmpXpath = WSMANConsts.defaultPrefix;
                     }
 
                     XPathNavigator nav = xmlDoc.CreateNavigator();
@@ -1792,7 +1792,7 @@ namespace wsmanutilities
             errorString = string.Empty;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "DetachISOFromVFlash";
+            string currMethod = WSMethods.detachvflashisomethod;
 
             success = getOSDServiceInstanceInfo(out namespaceuri, out instanceuri, out errorString);
 
@@ -1877,7 +1877,7 @@ namespace wsmanutilities
             string instanceuri = string.Empty;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "DetachISOFromVFlash";
+            string currMethod = WSMethods.detachvflashisomethod;
 
             _exeStatus = false;
             _exeStatusMesg = string.Empty;
@@ -1959,7 +1959,7 @@ namespace wsmanutilities
             errorString = string.Empty;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "DeleteISOFromVFlash";
+            string currMethod = WSMethods.deletevflashisomethod;
 
             success = getOSDServiceInstanceInfo(out namespaceuri, out instanceuri, out errorString);
 
@@ -2038,7 +2038,7 @@ namespace wsmanutilities
             string instanceuri = string.Empty;
             string xpathPrefix = string.Empty;
             string tmpXpath = string.Empty;
-            string currMethod = "DeleteISOFromVFlash";
+            string currMethod = WSMethods.deletevflashisomethod;
 
             _exeStatus = false;
             _exeStatusMesg = string.Empty;
@@ -2120,7 +2120,7 @@ namespace wsmanutilities
             string errorString = string.Empty;
             string namespaceuri = string.Empty;
             string instanceuri = string.Empty;
-            string currMethod = "DownloadISOToVFlash";
+            string currMethod = WSMethods.downloadvflashisomethod;
 
             bool success = getOSDServiceInstanceInfo(out namespaceuri, out instanceuri, out errorString);
 
@@ -2169,9 +2169,9 @@ namespace wsmanutilities
             errorString = string.Empty;
             string namespaceuri = string.Empty;
             string instanceuri = string.Empty;
-            string currMethod = "BootToISOFromVFlash";
+            string currMethod = WSMethods.bootvflashisomethod;
             // This default is used when no duration is given, and it is passed through as is.
-            string tmpExposeDuration = "00000000180000.000000:000";
+            string tmpExposeDuration = WSMANConsts.vflashexposeduration;
             
             if (!string.IsNullOrEmpty(exposeDuration))
             {
@@ -2306,7 +2306,7 @@ namespace wsmanutilities
             }
             else
             {
-                tmpXpath = "//n1:";
+                tmpXpath = WSMANConsts.defaultPrefix;
             }
 
             return tmpXpath;
@@ -2422,7 +2422,7 @@ namespace wsmanutilities
                 DLCUtilLogger.Instance.WriteServerInfo(string.Empty, _logPrefix + "Retrying as the system services is currently in use");
                 // This makes up to 15 more calls, each followed by a one-minute sleep unless a
                 // non-busy job was created. That adds about 15 minutes in the worst case.
-                for (int i = 0; i < 15; i++)
+                for (int i = 0; i < WSMANConsts.maxRetry; i++)
                 {
                     jobID = CallOSDMethods(instanceURI, strMethodName, strInputParameters, out errorString, out statusCode);
                     if ((jobID != string.Empty) && (string.Compare(statusCode, busyStatusCode) != 0))
@@ -2568,7 +2568,7 @@ namespace wsmanutilities
                     }
                     else
                     {
-                        tmpXpath = "//n1:";
+                        tmpXpath = WSMANConsts.defaultPrefix;
                     }
 
                     XPathNavigator nav = oResponseDocument.CreateNavigator();
@@ -2935,7 +2935,7 @@ namespace wsmanutilities
             string errorString = string.Empty;
             string namespaceuri = string.Empty;
             string instanceuri = string.Empty;
-            string currMethod = "ConnectRFSISOImage";
+            string currMethod = WSMethods.ConnectRFSISOImageMethod;
 
 
 
@@ -2982,7 +2982,7 @@ namespace wsmanutilities
             string errorString = string.Empty;
             string namespaceuri = string.Empty;
             string instanceuri = string.Empty;
-            string currMethod = "CreatePartitionUsingImage";
+            string currMethod = WSMethods.CreatePartitionUsingImageMethod;
 
 
 
@@ -3232,7 +3232,7 @@ namespace wsmanutilities
            
                 try
                 {
-                    wsManJob = InvokeLifecycleJob("ApplyAttributes", instanceURI, propertyList);
+                    wsManJob = InvokeLifecycleJob(WSMethods.ApplyAttributes, instanceURI, propertyList);
 
                 }
                 catch (Exception exp)

@@ -318,7 +318,7 @@ namespace wsmanutilities
 
                 DLCUtilLogger.Instance.WriteServerDebug(string.Empty, "WSManProxyBase::GetMaxEnvSize():after objWsman.CreateSession.");
 
-                string strReulst = m_objWSManSessionObj.Get("winrm/config", 0);
+                string strReulst = m_objWSManSessionObj.Get(WSMANConsts.winRMConfigNamespace, 0);
 
                 DLCUtilLogger.Instance.WriteServerDebug(string.Empty, "GetMaxEnvSize:: winrm/config OutPut" + strReulst);
 
@@ -420,7 +420,7 @@ namespace wsmanutilities
                     if (naviSelected != null)
                         naviSelected.SetValue(maxEnvSize.ToString());
 
-                    string strReulst = m_objWSManSessionObj.Put("winrm/config", xDoc.InnerXml, 0);
+                    string strReulst = m_objWSManSessionObj.Put(WSMANConsts.winRMConfigNamespace, xDoc.InnerXml, 0);
 
                     DLCUtilLogger.Instance.WriteServerDebug(string.Empty, "SetMaxEnvSize::winrm/config output=" + strReulst);
 
@@ -740,8 +740,8 @@ namespace wsmanutilities
 
                     if (oResult != null)
                     {
-                        oResult.AddNamespace("wsman", @"http://schemas.dmtf.org/wbem/wsman/1/wsman.xsd");
-                        oResult.AddNamespace("wsa", @"http://schemas.xmlsoap.org/ws/2004/08/addressing");
+                        oResult.AddNamespace("wsman", WSMANConsts.NameSpaceWSMan);
+                        oResult.AddNamespace("wsa", WSMANConsts.AddressingWSMan);
                         foreach (XmlAttribute attr in oNode.Attributes)
                         {
                             if (attr.Prefix == "xmlns")
@@ -852,7 +852,7 @@ namespace wsmanutilities
                             }
                             else
                             {
-                                xpathPrefix = "//n1:";
+                                xpathPrefix = WSMANConsts.defaultPrefix;
                             }
 
                             string responseuserName = string.Empty;
@@ -921,7 +921,7 @@ namespace wsmanutilities
             }
             else
             {
-                xpathPrefix = "//n1:";
+                xpathPrefix = WSMANConsts.defaultPrefix;
             }
             return xpathPrefix;
         }
@@ -934,7 +934,7 @@ namespace wsmanutilities
         /// <returns>The constructed x path</returns>
         protected static string GetXPathString(string nodeName, XmlNode dnamespace)
         {
-            string xpathPrefix = "//n1:";
+            string xpathPrefix = WSMANConsts.defaultPrefix;
             string pre = getDefinedNamespace(dnamespace);
 
             if (!string.IsNullOrEmpty(pre))
@@ -1077,7 +1077,7 @@ namespace wsmanutilities
 
             if (requestDocument.DocumentElement.Name.Contains("InstallFrom") || requestDocument.DocumentElement.Name.Contains("CreateReboot"))
             {
-                jobUri = jobUri.Replace("DCIM_SoftUpdateConcreteJob", "DCIM_LifecycleJob");
+                jobUri = jobUri.Replace("DCIM_SoftUpdateConcreteJob", WSMANClasses.LifecycleJobClassname);
             }
 
             string result = string.Empty;
@@ -1184,10 +1184,10 @@ namespace wsmanutilities
         public bool DeleteFWUpdateJob(string jobID)
         {
             bool processed = false;
-            string method = "DeleteJobQueue";
+            string method = WSMethods.DeleteJobQueue;
             string classUri = WSMANConsts.baseuri + "root/dcim/DCIM_JobService";
             ArrayList parameters = new ArrayList();
-            parameters.Add(new string[2] { "JobID", jobID });
+            parameters.Add(new string[2] { WSMANConsts.JobID, jobID });
             try
             {
                 DLCUtilLogger.Instance.WriteServerDebug(string.Empty, string.Format("{0} WsSoftwareUpdate::DeleteFWUpdateJob() - ClassUri:{1}, Job ID:{2}, Method Name:{3}", _logPrefix, classUri, jobID, method));
@@ -1395,7 +1395,7 @@ namespace wsmanutilities
                 }
                 else
                 {
-                    xpathPrefix = "//n1:";
+                    xpathPrefix = WSMANConsts.defaultPrefix;
                 }
 
                 string returnValue = string.Empty;
@@ -1981,7 +1981,7 @@ namespace wsmanutilities
 
                 if (instanceUriFound && !string.IsNullOrEmpty(namespaceUri) && !string.IsNullOrEmpty(instanceUri) && !string.IsNullOrEmpty(methodName) && string.IsNullOrEmpty(errorString))
                 {
-                    if (instanceUri.Contains("JobService") && !methodName.Contains("DeleteJobQueue"))
+                    if (instanceUri.Contains("JobService") && !methodName.Contains(WSMethods.DeleteJobQueue))
                     {
                         instanceUri = instanceUri.Replace("Name=JobService", "CreationClassName=DCIM_Temp");
                         instanceUri = instanceUri.Replace("CreationClassName=DCIM_JobService", "Name=JobService");
@@ -2154,7 +2154,7 @@ namespace wsmanutilities
                 string xpathDefinedPrefix, xpathPrefix;
 
                 string nameSpaceURI = "http://schemas.torritix.com/wbem/wscim/1/cim-schema/2/DCIM_ComputerSystem?CreationClassName=DCIM_ComputerSystem+Name=srv:system";
-                string method = "RequestStateChange";
+                string method = WSMethods.RequestStateChange;
 
                 string xml = string.Format("<p:{0}_INPUT xmlns:p=\"http://schemas.dmtf.org/wbem/wscim/1/cim-schema/2/DCIM_ComputerSystem\">" +
                     "<p:RequestedState>{1}</p:RequestedState> </p:{0}_INPUT>", method, powerState);
@@ -2171,7 +2171,7 @@ namespace wsmanutilities
                     }
                     else
                     {
-                        xpathPrefix = "//n1:";
+                        xpathPrefix = WSMANConsts.defaultPrefix;
                     }
 
                     string returnValue = string.Empty;
@@ -2277,7 +2277,7 @@ namespace wsmanutilities
         {
             string registerVersion = string.Empty;
             const string LC_CLASS_NAME = "DCIM_LCRegisteredProfile";
-            string uri = string.Format("{0}{1}?{2}", WSMANConsts.baseuri,LC_CLASS_NAME, "__cimnamespace=root/interop");
+            string uri = string.Format("{0}{1}?{2}", WSMANConsts.baseuri,LC_CLASS_NAME, WSMANConsts.CIM_NAMESPACE);
             string query = string.Format("Select * from {0} where RegisteredName='{1}'", LC_CLASS_NAME, (registerName ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'"));
             XmlDocument[] result = Enumerate(uri, query);
 
@@ -2308,7 +2308,7 @@ namespace wsmanutilities
         {
             bool result = false;
             const string LC_CLASS_NAME = "CIM_RegisteredProfile";
-            string uri = string.Format("{0}{1}?{2}", WSMANConsts.baseuri, LC_CLASS_NAME, "__cimnamespace=root/interop");
+            string uri = string.Format("{0}{1}?{2}", WSMANConsts.baseuri, LC_CLASS_NAME, WSMANConsts.CIM_NAMESPACE);
             XmlDocument[] firmwareCompliance = Enumerate(uri);
 
             if (firmwareCompliance == null)
@@ -2401,7 +2401,7 @@ namespace wsmanutilities
                 DCIM_RSStatus dcimRSStatus = null;
                 string parameters = "<p:GetRSStatus_INPUT xmlns:p=\"http://schemas.dmtf.org/wbem/wscim/1/cim-schema/2/root/dcim/DCIM_LCService\"></p:GetRSStatus_INPUT>";
 
-                XmlDocument responseXML = invoke(objSession, instanceUri, "GetRSStatus", parameters);
+                XmlDocument responseXML = invoke(objSession, instanceUri, WSMethods.GetRSStatus, parameters);
 
 
                 if(responseXML != null && responseXML.InnerXml.Length != 0)
@@ -2448,7 +2448,7 @@ namespace wsmanutilities
             DCIM_RemoteServiceStatus dcimRemoteServiceStatus = null;
             string parameters = "<p:GetRemoteServicesAPIStatus_INPUT xmlns:p=\"http://schemas.dmtf.org/wbem/wscim/1/cim-schema/2/root/dcim/DCIM_LCService\"></p:GetRemoteServicesAPIStatus_INPUT>";
 
-            XmlDocument responseXML = invoke(objSession, instanceUri, "GetRemoteServicesAPIStatus", parameters);
+            XmlDocument responseXML = invoke(objSession, instanceUri, WSMethods.GetRemoteServicesAPIStatus, parameters);
 
 
             if (responseXML != null && responseXML.InnerXml.Length != 0)
@@ -2600,12 +2600,12 @@ namespace wsmanutilities
             Dictionary<string, string> methodParams;
             Dictionary<string, string> parameters = new Dictionary<string, string>();
 
-            parameters.Add("RebootJobType", 1.ToString());
+            parameters.Add(WSMANConsts.RebootJobType, 1.ToString());
           
             methodParams = parameters;
             try
             {
-                lifecycleJob = InvokeRebootJob(7000, "CreateRebootJob", rebootJobClassUri, methodParams);
+                lifecycleJob = InvokeRebootJob(WSMANConsts.timeInterval, WSMethods.CreatRebootMethod, rebootJobClassUri, methodParams);
             }
             catch (Exception ex)
             {
@@ -2627,7 +2627,7 @@ namespace wsmanutilities
             DLCUtilLogger.Instance.WriteServerDebug(string.Empty, _logPrefix + "ScheduleJobs() - Scheduling job count: " + JobIDsList.Count);
 
             bool processed = false;
-            DateTime timeout = DateTime.Today.AddDays(2);
+            DateTime timeout = DateTime.Today.AddDays(WSMANConsts.noOfDays);
             string timeoutFormatted = timeout.ToString("yyyyMMddHHmmss");
 
             string JobManagementClassUri = WSMANConsts.baseuri + "root/dcim/DCIM_JobService";
@@ -2637,17 +2637,17 @@ namespace wsmanutilities
             {
                 foreach (DCIM_LifecycleJob job in JobIDsList)
                 {
-                    parameters.Add(new string[2] { "JobArray", job.InstanceID });
+                    parameters.Add(new string[2] { WSMANConsts.JobArray, job.InstanceID });
                 }
 
                 //Because Reboot should be the last job in a batch
-                parameters.Add(new string[2] { "JobArray", RebootID });
+                parameters.Add(new string[2] { WSMANConsts.JobArray, RebootID });
 
-                parameters.Add(new string[2] { "StartTimeInterval", "TIME_NOW" });
+                parameters.Add(new string[2] { WSMANConsts.StartTimeInterval, WSMANConsts.TIME_NOW });
 
-                parameters.Add(new string[2] { "UntilTime", timeoutFormatted });
+                parameters.Add(new string[2] { WSMANConsts.UntilTime, timeoutFormatted });
 
-                processed = InvokeMethod("SetupJobQueue", JobManagementClassUri, parameters);
+                processed = InvokeMethod(WSMethods.SetupJobQueue, JobManagementClassUri, parameters);
             }
             catch (Exception ex)
             {
@@ -2666,7 +2666,7 @@ namespace wsmanutilities
             DLCUtilLogger.Instance.WriteServerDebug(string.Empty, _logPrefix + "ScheduleJobs() - Scheduling job count: " + JobIDsList.Count);
 
             bool processed = false;
-            DateTime timeout = DateTime.Today.AddDays(2);
+            DateTime timeout = DateTime.Today.AddDays(WSMANConsts.noOfDays);
             string timeoutFormatted = timeout.ToString("yyyyMMddHHmmss");
 
             string JobManagementClassUri = WSMANConsts.baseuri + "root/dcim/DCIM_JobService";
@@ -2676,14 +2676,14 @@ namespace wsmanutilities
             {
                 foreach (DCIM_LifecycleJob job in JobIDsList)
                 {
-                    parameters.Add(new string[2] { "JobArray", job.InstanceID });
+                    parameters.Add(new string[2] { WSMANConsts.JobArray, job.InstanceID });
                 }
 
-                parameters.Add(new string[2] { "StartTimeInterval", "TIME_NOW" });
+                parameters.Add(new string[2] { WSMANConsts.StartTimeInterval, WSMANConsts.TIME_NOW });
 
-                parameters.Add(new string[2] { "UntilTime", timeoutFormatted });
+                parameters.Add(new string[2] { WSMANConsts.UntilTime, timeoutFormatted });
 
-                processed = InvokeMethod("SetupJobQueue", JobManagementClassUri, parameters);
+                processed = InvokeMethod(WSMethods.SetupJobQueue, JobManagementClassUri, parameters);
             }
             catch (Exception ex)
             {
@@ -2704,7 +2704,7 @@ namespace wsmanutilities
 
             DCIM_LifecycleJob lifeCycleJob = null;
 
-            while ((hasError) && (errorCount < 15))
+            while ((hasError) && (errorCount < WSMANConsts.maxRetry))
             {
                 lifeCycleJob = QueryFWJob(jobID);
 
@@ -2761,17 +2761,17 @@ namespace wsmanutilities
                 string statusCode = string.Empty;
                 bool success = GetServiceInstanceInfo(classUri, out namespaceUri, out instanceUri, out errorString);
 
-                if (success && !string.IsNullOrEmpty(namespaceUri) && !string.IsNullOrEmpty(instanceUri) && !string.IsNullOrEmpty("CreateTargetedConfigJob") && string.IsNullOrEmpty(errorString))
+                if (success && !string.IsNullOrEmpty(namespaceUri) && !string.IsNullOrEmpty(instanceUri) && !string.IsNullOrEmpty(WSMethods.CreatTargetRebootMethod) && string.IsNullOrEmpty(errorString))
                 {
                     parameters.Add("Target", targetDevice);
                     if (rebootRequired == true)
                     {
-                        parameters.Add("ScheduledStartTime", "TIME_NOW");
-                        parameters.Add("RebootJobType", rebootJobType.ToString());
+                        parameters.Add("ScheduledStartTime", WSMANConsts.TIME_NOW);
+                        parameters.Add(WSMANConsts.RebootJobType, rebootJobType.ToString());
                     }
 
-                    var formattedParameters = FormatInputParameters("CreateTargetedConfigJob", namespaceUri, parameters);
-                    lifecycleJob = InvokeRebootJobMethod("CreateTargetedConfigJob", instanceUri, formattedParameters, out statusCode);
+                    var formattedParameters = FormatInputParameters(WSMethods.CreatTargetRebootMethod, namespaceUri, parameters);
+                    lifecycleJob = InvokeRebootJobMethod(WSMethods.CreatTargetRebootMethod, instanceUri, formattedParameters, out statusCode);
                     if (lifecycleJob == null && string.Compare(statusCode, systemServiceBusy) == 0)
                     {
                         DLCUtilLogger.Instance.WriteServerInfo(string.Empty, _logPrefix + "InvokeRebootJobForHardwareConfig:: Retrying as the system services is currently in use");
@@ -2780,7 +2780,7 @@ namespace wsmanutilities
                         while (i < maxRetryCount)
                         {
                             Thread.Sleep(60000);
-                            lifecycleJob = InvokeRebootJobMethod("CreateTargetedConfigJob", instanceUri, formattedParameters, out statusCode);
+                            lifecycleJob = InvokeRebootJobMethod(WSMethods.CreatTargetRebootMethod, instanceUri, formattedParameters, out statusCode);
                             if (lifecycleJob != null)
                             {
                                 _exeStatusMesg = "Successfully created a Reboot job";
@@ -2832,7 +2832,7 @@ namespace wsmanutilities
                     }
                     else
                     {
-                        xpathPrefix = "//n1:";
+                        xpathPrefix = WSMANConsts.defaultPrefix;
                     }
 
                     XPathNavigator navi = response.CreateNavigator();
@@ -2963,7 +2963,7 @@ namespace wsmanutilities
                     }
                     else
                     {
-                        xpathPrefix = "//n1:";
+                        xpathPrefix = WSMANConsts.defaultPrefix;
                     }
 
                     XPathNavigator navi = response.CreateNavigator();
@@ -3088,15 +3088,15 @@ namespace wsmanutilities
                 string statusCode = string.Empty;
                 bool success = GetServiceInstanceInfo(classUri, out namespaceUri, out instanceUri, out errorString);
 
-                if (success && !string.IsNullOrEmpty(namespaceUri) && !string.IsNullOrEmpty(instanceUri) && !string.IsNullOrEmpty("CreateConfigJob") && string.IsNullOrEmpty(errorString))
+                if (success && !string.IsNullOrEmpty(namespaceUri) && !string.IsNullOrEmpty(instanceUri) && !string.IsNullOrEmpty(WSMethods.CreateConfigJobMethod) && string.IsNullOrEmpty(errorString))
                 {
                     //Creating System Config job
                     Dictionary<string, string> parameters = new Dictionary<string, string>();
-                    parameters.Add("ScheduledStartTime", "TIME_NOW");
+                    parameters.Add("ScheduledStartTime", WSMANConsts.TIME_NOW);
                     parameters.Add("RebootIfRequired", "false");
-                    var formattedParameters = FormatInputParameters("CreateConfigJob", namespaceUri, parameters);
+                    var formattedParameters = FormatInputParameters(WSMethods.CreateConfigJobMethod, namespaceUri, parameters);
                     string invokerUri = WSMANConsts.baseuri + "root/dcim/DCIM_LCService" + "?SystemCreationClassName=DCIM_ComputerSystem+CreationClassName=DCIM_LCService+SystemName=DCIM:ComputerSystem+Name=DCIM:LCService";
-                    lifecycleJob = InvokeConfigJobMethod("CreateConfigJob", invokerUri, formattedParameters, out statusCode);
+                    lifecycleJob = InvokeConfigJobMethod(WSMethods.CreateConfigJobMethod, invokerUri, formattedParameters, out statusCode);
                     if (lifecycleJob == null)
                     {
                         _exeStatusMesg = "Failed to create a Config job";
@@ -3155,10 +3155,10 @@ namespace wsmanutilities
         public bool DeleteLifecycleJob(string jobID)
         {
             bool processed = false;
-            string method = "DeleteJobQueue";
+            string method = WSMethods.DeleteJobQueue;
             string classUri = WSMANConsts.baseuri + "root/dcim/DCIM_JobService";
             System.Collections.Generic.Dictionary<string, string> parameters = new System.Collections.Generic.Dictionary<string, string>();
-            parameters.Add("JobID", jobID);
+            parameters.Add(WSMANConsts.JobID, jobID);
 
             try
             {
@@ -3218,7 +3218,7 @@ namespace wsmanutilities
                             }
                             else
                             {
-                                xpath = "//n1:";
+                                xpath = WSMANConsts.defaultPrefix;
                             }
 
                             var navi = document.CreateNavigator();

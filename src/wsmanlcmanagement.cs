@@ -95,7 +95,7 @@ namespace wsmanutilities
                     }
                     else
                     {
-                        xPathprefix = "//n1:";
+                        xPathprefix = WSMANConsts.defaultPrefix;
                     }
                     XPathNavigator tempNavigator = outputXmlDoc.CreateNavigator();
                     XsltArgumentList arguments = new XsltArgumentList();

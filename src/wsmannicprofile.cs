@@ -48,7 +48,7 @@ namespace wsmanutilities
             DLCUtilLogger.Instance.Debug(_logPrefix + "GetNICAdapterList: Gettting the list of NIC/CNA adapters");
             string sUri = (WSMANConsts.baseuri + "root/dcim/DCIM_NICView");
 
-            IList<DCIM_NICView> NICList = this.Enumerate<DCIM_NICView>(sUri, "DCIM_NICView");
+            IList<DCIM_NICView> NICList = this.Enumerate<DCIM_NICView>(sUri, WSMANClasses.NICView);
             List<string> macAddressList = new List<string>();
            
             if (NICList == null)
@@ -82,7 +82,7 @@ namespace wsmanutilities
         {
             List<string> macAddressList = new List<string>();
             _exeStatus = true;
-            string sUri = String.Format("{0}{1}{2}", WSMANConsts.baseuri, "root/dcim/", "DCIM_NICView");
+            string sUri = String.Format("{0}{1}{2}", WSMANConsts.baseuri, "root/dcim/", WSMANClasses.NICView);
             DCIM_NICView classInstance = new DCIM_NICView();
             try
             {

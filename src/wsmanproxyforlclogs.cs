@@ -56,7 +56,7 @@ namespace wsmanutilities
 
             string resourceUri = (WSMANConsts.baseuri + "root/dcim/DCIM_LCService");
             string serviceInstanceUri = string.Empty;
-            string methodName = "ExportLCLog";
+            string methodName = WSMethods.exportLCLogMethod;
             bool bResult = false;
             string sShareType = "2"; // 2 is for HTTP post for LC Log, hence hardcoded.
             string serviceEpr;
@@ -68,13 +68,13 @@ namespace wsmanutilities
                 if (bResult && String.IsNullOrEmpty(resultStr))
                 {
                     Dictionary<string, string> inputParameters = new Dictionary<string, string>();
-                    inputParameters.Add("IPAddress", IpAddress);
-                    inputParameters.Add("Username", UserName);
-                    inputParameters.Add("Password", System.Security.SecurityElement.Escape(Password));
-                    inputParameters.Add("ShareName", ShareName);
-                    inputParameters.Add("ShareType", sShareType);
-                    inputParameters.Add("FileName", fileName);
-                    inputParameters.Add("Workgroup", System.Security.SecurityElement.Escape(Workgroup));
+                    inputParameters.Add(WSMANConsts.IPAddress, IpAddress);
+                    inputParameters.Add(WSMANConsts.Username, UserName);
+                    inputParameters.Add(WSMANConsts.Password, System.Security.SecurityElement.Escape(Password));
+                    inputParameters.Add(WSMANConsts.ShareName, ShareName);
+                    inputParameters.Add(WSMANConsts.ShareType, sShareType);
+                    inputParameters.Add(WSMANConsts.FileName, fileName);
+                    inputParameters.Add(WSMANConsts.Workgroup, System.Security.SecurityElement.Escape(Workgroup));
                     // The parameter dictionary is formatted into the method input in its
                     // enumeration order.
                     string formattedInputParameters = FormatInputParameters(methodName, serviceInstanceUri, inputParameters);
@@ -106,7 +106,7 @@ namespace wsmanutilities
 
             string resourceUri = (WSMANConsts.baseuri + "root/dcim/DCIM_LCService");
             string serviceInstanceUri = string.Empty;
-            string methodName = "ExportLCLog";
+            string methodName = WSMethods.exportLCLogMethod;
             bool bResult = false;
             string serviceEpr;
             try
@@ -161,7 +161,7 @@ namespace wsmanutilities
                     }
                     else
                     {                        
-                        xPathprefix = "//n1:";
+                        xPathprefix = WSMANConsts.defaultPrefix;
                     }
 
                     XPathNavigator tempNavigator = outputDocument.CreateNavigator();
