@@ -2597,15 +2597,13 @@ namespace wsmanutilities
         {
             DCIM_LifecycleJob lifecycleJob = null;
             string rebootJobClassUri = WSMANConsts.baseuri + "root/dcim/DCIM_SoftwareInstallationService";
-            Dictionary<string, string> methodParams;
             Dictionary<string, string> parameters = new Dictionary<string, string>();
 
             parameters.Add(WSMANConsts.RebootJobType, 1.ToString());
-          
-            methodParams = parameters;
+
             try
             {
-                lifecycleJob = InvokeRebootJob(WSMANConsts.timeInterval, WSMethods.CreatRebootMethod, rebootJobClassUri, methodParams);
+                lifecycleJob = InvokeRebootJob(WSMANConsts.timeInterval, WSMethods.CreatRebootMethod, rebootJobClassUri, parameters);
             }
             catch (Exception ex)
             {
@@ -3324,7 +3322,7 @@ namespace wsmanutilities
                                             {
                                                 while (naviSelectedSecond.MoveNext())
                                                 {
-                                                    XmlNode node = ((IHasXmlNode)(object)naviSelectedSecond.Current).GetNode();
+                                                    XmlNode node = ((IHasXmlNode)naviSelectedSecond.Current).GetNode();
 
                                                     if (naviSelectedSecond.CurrentPosition - 1 == positionOfServiceTag)
                                                     {

@@ -61,8 +61,7 @@ namespace wsmanutilities
                     sv.ChassisSystemHeight = GetValue(WSSystemView.CHASSISSYSTEMHEIGHT, xmldoc);
                     sv.SystemID = GetValue(WSSystemView.SYSTEMID, xmldoc);
                     string mdl = GetValue(WSSystemView.MODEL, xmldoc);
-                    string modelValue = mdl.EndsWith(M710) ? mdl.Replace(M710, M710HD) : mdl;
-                    sv.Model = modelValue;
+                    sv.Model = mdl.EndsWith(M710H) ? mdl.Replace(M710H, M710HD) : mdl;
                     sv.smbiosGUID = GetValue(SMBIOSGUID, xmldoc);
                 }
 
@@ -93,7 +92,7 @@ namespace wsmanutilities
         public const string CHASSISSERVICETAG = "ChassisServiceTag";
         public const string CHASSISSYSTEMHEIGHT = "ChassisSystemHeight";
         public const string SYSTEMID = "SystemID";
-        private const string M710 = "M710H";
+        private const string M710H = "M710H";
         private const string M710HD = "M710HD";
         private const string SMBIOSGUID = "smbiosGUID";
         public static string GetValue(string elementName, XmlNode xmlNode)

@@ -82,7 +82,7 @@ namespace wsmanutilities
             try
             {
                 DLCUtilLogger.Instance.Info(_logPrefix + "InvokeImportExportMethod():: Invoking method " + methodName);
-                outputXmlDoc = (XmlDocument)invoke(objSession, instanceUri, methodName, strInputParameters);
+                outputXmlDoc = invoke(objSession, instanceUri, methodName, strInputParameters);
                 if (outputXmlDoc != null)
                 {
                     // The XPath prefix follows the namespace prefix declared on the reply's first
@@ -103,7 +103,7 @@ namespace wsmanutilities
                     // Each query gets its own context so that the reply's prefix resolves to its
                     // namespace URI during compilation and selection.
                     CustomContext context = new CustomContext(new NameTable(), arguments);
-                    (context).AddNamespace(nameSpace, outputXmlDoc.FirstChild.GetNamespaceOfPrefix(nameSpace));
+                    context.AddNamespace(nameSpace, outputXmlDoc.FirstChild.GetNamespaceOfPrefix(nameSpace));
 
                     XPathExpression expr = XPathExpression.Compile(xPathprefix + "ReturnValue");
                     expr.SetContext(context);
@@ -140,7 +140,7 @@ namespace wsmanutilities
                         XsltArgumentList MessageIDarguments = new XsltArgumentList();
                         MessageIDarguments.AddParam("charToCount", String.Empty, outputXmlDoc.ToString());
                         CustomContext MessageIDcontext = new CustomContext(new NameTable(), MessageIDarguments);
-                        (MessageIDcontext).AddNamespace(nameSpace, outputXmlDoc.FirstChild.GetNamespaceOfPrefix(nameSpace));
+                        MessageIDcontext.AddNamespace(nameSpace, outputXmlDoc.FirstChild.GetNamespaceOfPrefix(nameSpace));
 
                         XPathExpression MessageIDexpr = XPathExpression.Compile(xPathprefix + "MessageID");
                         MessageIDexpr.SetContext(MessageIDcontext);
@@ -163,7 +163,7 @@ namespace wsmanutilities
                             XsltArgumentList Messagearguments = new XsltArgumentList();
                             Messagearguments.AddParam("charToCount", String.Empty, outputXmlDoc.ToString());
                             CustomContext Messagecontext = new CustomContext(new NameTable(), Messagearguments);
-                            (Messagecontext).AddNamespace(nameSpace, outputXmlDoc.FirstChild.GetNamespaceOfPrefix(nameSpace));
+                            Messagecontext.AddNamespace(nameSpace, outputXmlDoc.FirstChild.GetNamespaceOfPrefix(nameSpace));
 
                             XPathExpression Messageexpr = XPathExpression.Compile(xPathprefix + "Message");
                             Messageexpr.SetContext(Messagecontext);

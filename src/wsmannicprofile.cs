@@ -46,7 +46,7 @@ namespace wsmanutilities
         public List<string> getNICAdapterList()
         {
             DLCUtilLogger.Instance.Debug(_logPrefix + "GetNICAdapterList: Gettting the list of NIC/CNA adapters");
-            string sUri = (WSMANConsts.baseuri + "root/dcim/DCIM_NICView");
+            string sUri = WSMANConsts.baseuri + "root/dcim/DCIM_NICView";
 
             IList<DCIM_NICView> NICList = this.Enumerate<DCIM_NICView>(sUri, WSMANClasses.NICView);
             List<string> macAddressList = new List<string>();
@@ -59,11 +59,7 @@ namespace wsmanutilities
             {
                 foreach (DCIM_NICView adapter in NICList)
                 {
-                    string macAddress;
-                    // This is equivalent to assigning the property directly, so null values are
-                    // kept in the list.
-                    macAddress = adapter.CurrentMACAddress == null ? null : adapter.CurrentMACAddress;
-                    macAddressList.Add(macAddress);
+                    macAddressList.Add(adapter.CurrentMACAddress);
                 }
            }
             return macAddressList;
@@ -83,7 +79,6 @@ namespace wsmanutilities
             List<string> macAddressList = new List<string>();
             _exeStatus = true;
             string sUri = String.Format("{0}{1}{2}", WSMANConsts.baseuri, "root/dcim/", WSMANClasses.NICView);
-            DCIM_NICView classInstance = new DCIM_NICView();
             try
             {
                 XmlDocument[] NICAdapterDocs = Enumerate(sUri);
@@ -140,12 +135,12 @@ namespace wsmanutilities
             {
                 if (String.Equals(nameSpace.ToLower().Trim(), "wsinst"))
                 {
-                    (context).AddNamespace(nameSpace, xmlNode.FirstChild.FirstChild.GetNamespaceOfPrefix(nameSpace));
+                    context.AddNamespace(nameSpace, xmlNode.FirstChild.FirstChild.GetNamespaceOfPrefix(nameSpace));
                 }
             }
             else
             {
-                (context).AddNamespace(nameSpace, xmlNode.FirstChild.GetNamespaceOfPrefix(nameSpace));
+                context.AddNamespace(nameSpace, xmlNode.FirstChild.GetNamespaceOfPrefix(nameSpace));
             }
 
             XPathExpression expr = XPathExpression.Compile(xpathString);

@@ -52,9 +52,9 @@ namespace wsmanutilities
         {
             // Returns an empty string when the job completed, and a message when the connection,
             // the invocation or the job failed.
-            string resultStr = string.Empty, nameSpace = string.Empty;
+            string resultStr = string.Empty;
 
-            string resourceUri = (WSMANConsts.baseuri + "root/dcim/DCIM_LCService");
+            string resourceUri = WSMANConsts.baseuri + "root/dcim/DCIM_LCService";
             string serviceInstanceUri = string.Empty;
             string methodName = WSMethods.exportLCLogMethod;
             bool bResult = false;
@@ -102,9 +102,9 @@ namespace wsmanutilities
         /// <param name="parameters"></param>
         public string exportLCLogs(Dictionary<string, string> parameters)
         {
-            string resultStr = string.Empty, nameSpace = string.Empty;
+            string resultStr = string.Empty;
 
-            string resourceUri = (WSMANConsts.baseuri + "root/dcim/DCIM_LCService");
+            string resourceUri = WSMANConsts.baseuri + "root/dcim/DCIM_LCService";
             string serviceInstanceUri = string.Empty;
             string methodName = WSMethods.exportLCLogMethod;
             bool bResult = false;
@@ -145,7 +145,7 @@ namespace wsmanutilities
             string strStatus = string.Empty;
             try
             {
-                outputDocument = (XmlDocument)invoke(objSession, instanceUri, methodName, formattedInputParameters);
+                outputDocument = invoke(objSession, instanceUri, methodName, formattedInputParameters);
                 if (outputDocument == null)
                 {
                     strStatus = Properties.Resource1.sMethodInvokErr;
@@ -168,7 +168,7 @@ namespace wsmanutilities
                     XsltArgumentList arguments = new XsltArgumentList();
                     arguments.AddParam("charToCount", String.Empty, outputDocument.ToString());
                     CustomContext context = new CustomContext(new NameTable(), arguments);
-                    (context).AddNamespace(nameSpace, outputDocument.FirstChild.GetNamespaceOfPrefix(nameSpace));
+                    context.AddNamespace(nameSpace, outputDocument.FirstChild.GetNamespaceOfPrefix(nameSpace));
 
                     XPathExpression expr = XPathExpression.Compile(xPathprefix + "ReturnValue");
                     expr.SetContext(context);
@@ -199,17 +199,14 @@ namespace wsmanutilities
                     }
                     else
                     {
-                        XPathNavigator tempNavigator1 = outputDocument.CreateNavigator();
-                        XsltArgumentList arguments1 = new XsltArgumentList();
-                        arguments1.AddParam("charToCount", String.Empty, outputDocument.ToString());
-                        CustomContext context1 = new CustomContext(new NameTable(), arguments1);
-                        (context1).AddNamespace(nameSpace, outputDocument.FirstChild.GetNamespaceOfPrefix(nameSpace));
+                        XsltArgumentList messageArguments = new XsltArgumentList();
+                        messageArguments.AddParam("charToCount", String.Empty, outputDocument.ToString());
+                        CustomContext messageContext = new CustomContext(new NameTable(), messageArguments);
+                        messageContext.AddNamespace(nameSpace, outputDocument.FirstChild.GetNamespaceOfPrefix(nameSpace));
 
-                        XPathExpression expr1 = XPathExpression.Compile(xPathprefix + "Message");
-                        expr1.SetContext(context1);
-                        // The original navigator is reused here; the new navigator created above
-                        // is never used.
-                        XPathNavigator messageNode = tempNavigator.SelectSingleNode(expr1);
+                        XPathExpression messageExpression = XPathExpression.Compile(xPathprefix + "Message");
+                        messageExpression.SetContext(messageContext);
+                        XPathNavigator messageNode = tempNavigator.SelectSingleNode(messageExpression);
 
                         XmlDataDocument myMsgDoc = null;
                         if (messageNode != null)
@@ -252,7 +249,6 @@ namespace wsmanutilities
             DCIM_LifecycleJob job = null;
 
             string sXpathPrefix = WSManProxyBase.GetXpathPrefix(requestDocument);
-            string jobPrefix = sXpathPrefix + "Job";
 
             string jobInstanceUri = null;
             // In a simulated setup, the job reference is parsed from a built-in reply instead of
@@ -269,7 +265,7 @@ namespace wsmanutilities
                 arguments.AddParam("charToCount", String.Empty, tempDoc.ToString());
                 CustomContext context = new CustomContext(new NameTable(), arguments);
 
-                (context).AddNamespace(tempNameSpace, tempDoc.FirstChild.GetNamespaceOfPrefix(tempNameSpace));
+                context.AddNamespace(tempNameSpace, tempDoc.FirstChild.GetNamespaceOfPrefix(tempNameSpace));
 
                 XPathExpression expr = XPathExpression.Compile(sXpathPrefix + "Job");
                 expr.SetContext(context);
@@ -297,7 +293,7 @@ namespace wsmanutilities
                 XsltArgumentList arguments = new XsltArgumentList();
                 arguments.AddParam("charToCount", String.Empty, requestDocument.ToString());
                 CustomContext context = new CustomContext(new NameTable(), arguments);
-                (context).AddNamespace(nameSpace, requestDocument.FirstChild.GetNamespaceOfPrefix(nameSpace));
+                context.AddNamespace(nameSpace, requestDocument.FirstChild.GetNamespaceOfPrefix(nameSpace));
 
                 XPathExpression expr = XPathExpression.Compile(sXpathPrefix + "Job");
                 expr.SetContext(context);
